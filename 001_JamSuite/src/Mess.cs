@@ -52,7 +52,7 @@ public static partial class Mess {
         return lists;
     }
 
-    static bool SwapRemove<T>(this IList<T> list, T item) {
+    public static bool SwapRemove<T>(this IList<T> list, T item) {
         var i = list.IndexOf(item); if (i == -1) { return false; }
         list[i] = list[list.Count-1];
         list.RemoveAt(list.Count-1);
