@@ -29,8 +29,9 @@ namespace MessInternal {
         }
 
         public bool Remove(object item) {
-            // A removal is ignored unless the item is already in items, so something added and
-            // removed within one lock stays once the lock ends.
+            // Within a lock, a removal first cancels a pending add of the item, so something added
+            // and removed within one lock is not added once the lock ends.
+            if (lockCount > 0 && toAdd.Remove(item)) { return false; }
             var i = items.IndexOf(item); if (i == -1) { return false; }
 
             if (lockCount > 0) {
