@@ -285,7 +285,8 @@ public class GameTests {
         Player.Do("wait 3");
         Assert.Equal(0, bubbles.main.startSpeedMultiplier, 3);
         Assert.Equal(0.1f, rays.main.simulationSpeed, 3);
-        Assert.Equal((0f, 1f, 0f), (engine.volume, engine.pitch, sea.volume), (a, b) => Math.Abs(a.Item1 - b.Item1) + Math.Abs(a.Item2 - b.Item2) + Math.Abs(a.Item3 - b.Item3) < 0.01);
+        Assert.Equal(0, engine.volume + sea.volume, 2);
+        Assert.Equal(1, engine.pitch, 2);
         turned = screw.localEulerAngles.x;
         Player.Do("wait 1");
         Assert.Equal(turned, screw.localEulerAngles.x, 2);
@@ -305,7 +306,8 @@ public class GameTests {
         Player.Do("scroll 4");
         Player.Do("wait 0.02");
         Assert.True(ice.shatterSource.isPlaying && !ice.growthSource.isPlaying);
-        Assert.Equal((0.24f, 1.5f), (ice.shatterSource.volume, ice.shatterSource.pitch), (a, b) => Math.Abs(a.Item1 - b.Item1) < 0.01f && a.Item2 == b.Item2);
+        Assert.Equal(0.24f, ice.shatterSource.volume, 2);
+        Assert.Equal(1.5f, ice.shatterSource.pitch);
         Player.Do("scroll -4");
         Player.Do("wait 6");
         Player.Do("scroll 4");
