@@ -228,8 +228,7 @@ public static class Player {
         medbay.fillBar = Art("Heal bar", medbay);
         Panel<HeaterUI>("Heater panel", 2);
 
-        var iceObject = Make("Ice", null, 0, -1);
-        Art("Ice", iceObject.transform);
+        var iceObject = Art("Ice", null, 0, -1).gameObject;
         var iceAnimator = iceObject.AddComponent<Animator>();
         iceAnimator.entryState = "Idle";
         iceAnimator.OnBoolChange("Moving", false, "PlayGrowth");
