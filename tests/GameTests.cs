@@ -164,7 +164,7 @@ public class GameTests {
         Player.Do("wait 3");
         Assert.Same(caboose.transform, man.transform.parent);
         Assert.False(man.inTransition);
-        Assert.True(man.puppet.GetComponent<SpriteRenderer>().color.a > 0.9f);
+        Assert.Equal(1f, man.puppet.GetComponent<SpriteRenderer>().color.a);
         Assert.Equal(caboose.doorX, caboose.WorldToFloorPoint(man.transform.position), 0);
     }
 

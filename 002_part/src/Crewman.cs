@@ -183,6 +183,8 @@ public class Crewman : GameBehaviour
 				r.color = r.color.WithA (1 - t / fadeTime);
 			yield return null;
 		}
+		foreach (var r in renderers)
+			r.color = r.color.WithA (0);
 
 		// He is moved only once fully faded out.
 		WarpToRoom (targetRoom);
@@ -194,6 +196,8 @@ public class Crewman : GameBehaviour
 				r.color = r.color.WithA (t / fadeTime);
 			yield return null;
 		}
+		foreach (var r in renderers)
+			r.color = r.color.WithA (1);
 
 		inTransition = false;
 	}
