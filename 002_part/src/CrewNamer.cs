@@ -13,9 +13,9 @@ public class CrewNamer
 		if (pool.Count == 0) {
 			var bin = nameList.text.Split(new[]{'\n'}, System.StringSplitOptions.RemoveEmptyEntries).ToList();
 			while (bin.Count != 0) {
-				var name = UnityEngine.Random.Range (0, bin.Count);
-				pool.Add (bin [name].Trim ());
-				bin.SwapRemoveAt (name);
+				var index = UnityEngine.Random.Range (0, bin.Count);
+				pool.Add (bin [index].Trim ());
+				bin.SwapRemoveAt (index);
 			}
 		}
 		return pool.RemoveLast ();
