@@ -39,8 +39,8 @@ public class ThrottleCrankUI : GameBehaviour, IInitializePotentialDragHandler, I
         var ray = e.pressEventCamera.ScreenPointToRay(e.position);
         float dist;
         plane.Raycast(ray, out dist);
-        var worldVec = transform.InverseTransformPoint(ray.GetPoint(dist));
-        var theta = Mathf.Atan2(worldVec.y, worldVec.x) * Mathf.Rad2Deg;
+        var localPoint = transform.InverseTransformPoint(ray.GetPoint(dist));
+        var theta = Mathf.Atan2(localPoint.y, localPoint.x) * Mathf.Rad2Deg;
         // Angles beyond either end leave the throttle untouched.
         if (theta < fullAngle || theta > stopAngle) return;
         // Snaps to 1/steps. With steps 4, theta 90 between 150 and 30 gives 0.5.
