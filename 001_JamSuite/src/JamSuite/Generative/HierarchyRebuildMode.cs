@@ -12,6 +12,6 @@ namespace JamSuite.Generative {
         /// <summary>
         /// Covers both editor and runtime updates.
         /// </summary>
-        AnyUpdate = 2 | 4,
+        AnyUpdate = EditorUpdate | RuntimeUpdate,
     }
 }
