@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>One test a job of the game, through the player's own scene and commands.</summary>
+/// <summary>One test a feature of the game, through the player's own scene and commands.</summary>
 public class GameTests {
     internal static void Load() {
         UnityEngine.Random.InitState(7);

@@ -36,7 +36,7 @@ public class CrewNamerTests {
     }
 }
 
-/// <summary>The rules that the game's jobs rest on.</summary>
+/// <summary>The rules that the game's features rest on.</summary>
 public class GameRuleTests {
     [Theory]
     [InlineData(0.05, 7.0, "Tip: low heat levels prompt sickness")]
