@@ -1,5 +1,5 @@
-// The game's start. It does the host's part that Unity does for 002_part and no more: builds the
-// scenes in code (the engine's scene assets are not written; art and sound are blank
+// The game's start. It does the host's part that Unity does for the scripts in Game/ and no more:
+// builds the scenes in code (the engine's scene assets are not written; art and sound are blank
 // placeholders), runs the frames on the engine stand-in in stubs/, feeds typed commands and
 // prints the screen.
 using System;
